@@ -121,6 +121,7 @@ namespace assistant.Tests
         public App(string option = null, params string[] saves)
         {
             Clean();
+            Environment.CurrentDirectory = Dir;
             File.Copy(Path.Combine(Bin, "mmgenius.exe"), Path.Combine(Dir, "mmgenius.exe"), true);
             if (option != null) File.WriteAllText(Path.Combine(Dir, "option.ini"), option);
             foreach (string save in saves)
