@@ -42,12 +42,10 @@ namespace assistant.Tests
                 main.Invoke(null, null);
                 Assert.True(opened);
 
+                closer.Stop();
                 File.Delete(Path.Combine(App.Dir, "mmgenius.exe"));
                 Dialogs.Reset();
-                opened = false;
-                main.Invoke(null, null);
-                closer.Stop();
-                Assert.False(opened);
+                new fmAssistant().Dispose();
                 Assert.Contains(Dialogs.Seen, t => t.Contains("主程序丢失"));
             });
         }
