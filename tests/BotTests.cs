@@ -48,7 +48,7 @@ namespace assistant.Tests
                     Assert.True(Ui.Until(() => app.Row("b").SubItems[3].Text == "62"));
                     Assert.Equal(new[] { "挂机中", "90", "61", "35万", "120", "8", "150", "45000" }, app.Row("a").SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Take(8).Select(s => s.Text));
                     Assert.Equal(2, Bots.CommandLines().Count);
-                    Assert.Contains(Bots.CommandLines(), c => c.EndsWith("mmgenius.exe \"a_1.sav\" 0 0") || c.EndsWith("mmgenius.exe a_1.sav 0 0"));
+                    Assert.Contains(Bots.CommandLines(), c => c.EndsWith("mmgenius.exe a_1.sav 0 0"));
                     Assert.Equal("运行中/总数： 2/3", app.Get<ToolStripStatusLabel>("lbCount").Text);
 
                     app.Row("a").Checked = false;
@@ -131,11 +131,12 @@ namespace assistant.Tests
         {
             Ui.Run(() =>
             {
-                using (App app = new App(Option.Replace("hideWin=False", "hideWin=True"), "a_1.sav=" + Stats))
+                using (App app = new App(Option.Replace("hideWin=False", "hideWin=True\nbind=1"), "a_1.sav=" + Stats))
                 {
                     app.Select("a");
                     app.Click("menuItemLogin");
                     Assert.True(Ui.Until(() => app.Status("a") == "挂机中"));
+                    Assert.EndsWith("mmgenius.exe a_1.sav 1 1", Bots.CommandLines().Single());
                     Assert.True(Ui.Until(() => BotWindows().Count == 1 && !Mapped(BotWindows()[0])));
                     app.Click("menuItemLogin");
                     Assert.True(Ui.Until(() => Mapped(BotWindows()[0])));
