@@ -1,5 +1,6 @@
 /*
- * Declares the handler signature that receives the id of a triggered hotkey.
+ * Declares the handler signature that receives the id of a triggered hotkey, and Hotkey, which
+ * registers global hotkeys on one window and raises OnHotkey when one is pressed.
  */
 using System;
 using System.Collections.Generic;
@@ -11,8 +12,7 @@ namespace assistant
     public delegate void HotkeyEventHandler(int HotKeyID);
 
     /// <summary>
-    /// Registers system-wide hotkeys on one window and raises OnHotkey with the id of the one
-    /// pressed. WM_HOTKEY is posted to the window's thread, where a message filter takes it.
+    /// WM_HOTKEY is posted to the window's thread, where this message filter takes it.
     /// </summary>
     public class Hotkey : IMessageFilter
     {
