@@ -64,6 +64,10 @@ namespace assistant.Tests
         }
 
         public static void Pump(int milliseconds) => Until(() => false, milliseconds);
+
+        /// <summary>Posts a message the way Windows posts it, through the Win32 stand-in.</summary>
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        public static extern bool PostMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
     }
 
     /// <summary>

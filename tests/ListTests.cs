@@ -13,8 +13,6 @@ namespace assistant.Tests
     {
         private const string Option = "[AssWin]\nleft=100\ntop=100\n[AssSet]\nhide=False\n";
 
-        [DllImport("user32.dll")]
-        private static extern bool PostMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
         [DllImport("libX11")]
         private static extern IntPtr XOpenDisplay(IntPtr name);
         [DllImport("libX11")]
@@ -92,7 +90,7 @@ namespace assistant.Tests
                     app.Click("tbSelectRev");
                     Rectangle row = app.Row("b").Bounds;
                     MoveCursor(app.List.PointToScreen(new Point(row.X + 40, row.Y + row.Height / 2)));
-                    PostMessage(app.List.Handle, 0x0203, (IntPtr)1, IntPtr.Zero);
+                    Ui.PostMessage(app.List.Handle, 0x0203, (IntPtr)1, IntPtr.Zero);
                     Assert.True(Ui.Until(() => app.Row("b").Checked));
                     Assert.False(app.Row("a").Checked);
                 }
@@ -253,7 +251,7 @@ namespace assistant.Tests
                 using (App app = new App(Option))
                 {
                     app.Form.Location = new Point(200, 150);
-                    PostMessage(app.Form.Handle, 0x0112, (IntPtr)61472, IntPtr.Zero);
+                    Ui.PostMessage(app.Form.Handle, 0x0112, (IntPtr)61472, IntPtr.Zero);
                     Ui.Pump(200);
                     app.Form.Location = new Point(600, 500);
                     app.Click("mnuNotifyShow");

@@ -12,8 +12,6 @@ namespace assistant.Tests
 {
     public class SettingsTests
     {
-        [DllImport("user32.dll")]
-        private static extern bool PostMessage(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam);
 
         private const string Option =
             "[AssWin]\nleft=120\ntop=80\nwidth=400\nheight=300\n" +
@@ -122,16 +120,16 @@ namespace assistant.Tests
                     NotifyIcon tray = app.Get<NotifyIcon>("notifyIcon");
                     IntPtr key = (IntPtr)app.Form.BossKey;
 
-                    PostMessage(app.Form.Handle, 0x0312, key, IntPtr.Zero);
+                    Ui.PostMessage(app.Form.Handle, 0x0312, key, IntPtr.Zero);
                     Assert.True(Ui.Until(() => !app.Form.Visible));
                     Assert.False(tray.Visible);
-                    PostMessage(app.Form.Handle, 0x0312, key, IntPtr.Zero);
+                    Ui.PostMessage(app.Form.Handle, 0x0312, key, IntPtr.Zero);
                     Assert.True(Ui.Until(() => app.Form.Visible));
                     Assert.True(tray.Visible);
 
                     Dialogs.Answer(f => { ((fmHotKey)f).cbKey1.SelectedIndex = 0; ((fmHotKey)f).cbKey2.SelectedIndex = 0; ((fmHotKey)f).AcceptButton.PerformClick(); });
                     app.Click("MenuItem_BossKey");
-                    PostMessage(app.Form.Handle, 0x0312, key, IntPtr.Zero);
+                    Ui.PostMessage(app.Form.Handle, 0x0312, key, IntPtr.Zero);
                     Ui.Pump(300);
                     Assert.True(app.Form.Visible);
                     app.Click("MenuItem_Save");
