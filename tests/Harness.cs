@@ -174,30 +174,29 @@ namespace assistant.Tests
     /// <summary>The bot stand-in processes that the program starts.</summary>
     static class Bots
     {
-        public static List<string> CommandLines()
+        /// <summary>Process id and command line of each running bot.</summary>
+        private static Dictionary<int, string> Running()
         {
-            List<string> lines = new List<string>();
+            Dictionary<int, string> bots = new Dictionary<int, string>();
             foreach (string dir in Directory.GetDirectories("/proc"))
             {
                 try
                 {
-                    string line = File.ReadAllText(Path.Combine(dir, "cmdline")).Replace('\0', ' ');
-                    if (line.Contains("mmgenius.exe")) lines.Add(line.Trim());
+                    string line = File.ReadAllText(Path.Combine(dir, "cmdline")).Replace('\0', ' ').Trim();
+                    if (line.Contains("mmgenius.exe")) bots[int.Parse(Path.GetFileName(dir))] = line;
                 }
                 catch { }
             }
-            return lines;
+            return bots;
         }
+
+        public static List<string> CommandLines() => Running().Values.ToList();
 
         public static void KillAll()
         {
-            foreach (string dir in Directory.GetDirectories("/proc"))
+            foreach (int pid in Running().Keys)
             {
-                try
-                {
-                    if (File.ReadAllText(Path.Combine(dir, "cmdline")).Contains("mmgenius.exe"))
-                        System.Diagnostics.Process.GetProcessById(int.Parse(Path.GetFileName(dir))).Kill();
-                }
+                try { System.Diagnostics.Process.GetProcessById(pid).Kill(); }
                 catch { }
             }
         }
