@@ -27,9 +27,9 @@ namespace assistant
         public void Write(string iniSection, string iniKey, string iniValue)
         {
             // A null value reaches the API as a null pointer, which deletes the key from the
-            // section.
+            // section. The API reads the value up to a NUL, so the bytes end with one.
             if (iniValue!=null)
-                WritePrivateProfileString(iniSection, iniKey, System.Text.Encoding.GetEncoding(_charSet).GetBytes(iniValue), m_iniFileFullPath);
+                WritePrivateProfileString(iniSection, iniKey, System.Text.Encoding.GetEncoding(_charSet).GetBytes(iniValue + "\0"), m_iniFileFullPath);
             else
                 WritePrivateProfileString(iniSection, iniKey, null, m_iniFileFullPath);
         }

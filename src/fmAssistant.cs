@@ -1264,7 +1264,8 @@ namespace assistant
 			}
 			else if (DialogResult.OK == MessageBox.Show("你将删除勾选的账号的所有精灵设置。\r\n\r\n确认继续吗？", "删除账号", MessageBoxButtons.OKCancel, MessageBoxIcon.Question))
 			{
-				foreach (ListViewItem item in lvAccount.Items)
+				// A copy of the rows is walked, since rows are removed inside the loop.
+				foreach (ListViewItem item in new System.Collections.ArrayList(lvAccount.Items))
 				{
 					if (item.Checked)
 					{

@@ -106,14 +106,14 @@ namespace assistant.Tests
                 {
                     app.Click("tbBatchDel");
                     Assert.Contains("请先勾选需要删除的账号。", Dialogs.Seen);
-                    app.Row("a").Checked = true;
+                    app.Row("b").Checked = true;
                     app.Row("c").Checked = true;
                     Dialogs.Answer(DialogResult.Cancel);
                     app.Click("MenuItem_BatchDel");
                     Assert.Equal(3, app.Names.Length);
                     app.Click("MenuItem_BatchDel");
-                    Assert.Equal(new[] { "b" }, app.Names);
-                    Assert.Equal(new[] { "b_2.sav" }, Directory.GetFiles(App.Dir, "*.sav").Select(Path.GetFileName));
+                    Assert.Equal(new[] { "a" }, app.Names);
+                    Assert.Equal(new[] { "a_1.sav" }, Directory.GetFiles(App.Dir, "*.sav").Select(Path.GetFileName));
                 }
             });
         }
@@ -152,6 +152,12 @@ namespace assistant.Tests
                     Assert.Equal("新备注", app.Row("b").SubItems[10].Text);
                     app.Click("tbRefresh");
                     Assert.Equal("新备注", app.Row("b").SubItems[10].Text);
+                    app.Select("b");
+                    Dialogs.Answer(f => { f.Controls.OfType<TextBox>().Single().Text = ""; ((Form)f).AcceptButton.PerformClick(); });
+                    app.Click("menuItemAddMemo");
+                    app.Click("tbRefresh");
+                    Assert.Equal("", app.Row("b").SubItems[10].Text);
+                    Assert.Contains("memo=\r\n", App.Ini("b_2.sav"));
                     app.Select("b");
                     app.Click("menuItemDelMemo");
                     app.Click("tbRefresh");
