@@ -240,6 +240,12 @@ namespace assistant.Tests
                     app.Form.Top = 2;
                     MoveCursor(app.Form.PointToScreen(new Point(50, 50)));
                     Assert.True(Ui.Until(() => app.Form.Top == 0, 2000));
+                    ContextMenuStrip menu = app.Get<ContextMenuStrip>("menuPop");
+                    menu.Show(app.List, 40, 40);
+                    MoveCursor(menu.PointToScreen(new Point(30, 30)));
+                    Ui.Pump(600);
+                    Assert.True(menu.Visible && app.Form.Top == 0);
+                    menu.Close();
                     app.Click("MenuItem_Hide");
                     app.Form.Top = 2;
                     MoveCursor(new Point(1000, 900));
@@ -250,7 +256,7 @@ namespace assistant.Tests
         }
 
         [Fact]
-        public void TrayShowsTheFormAtItsPlaceAndExits()
+        public void TrayShowsTheFormAtItsPlaceMinimizingHidesItAndTrayExits()
         {
             Ui.Run(() =>
             {
@@ -263,10 +269,12 @@ namespace assistant.Tests
                     app.Click("mnuNotifyShow");
                     Assert.True(app.Form.Visible);
                     Assert.Equal(new Point(200, 150), app.Form.Location);
-                    app.Form.Left = 150;
+                    app.Form.WindowState = FormWindowState.Minimized;
+                    Assert.True(Ui.Until(() => !app.Form.Visible));
+                    Assert.True(app.Get<NotifyIcon>("notifyIcon").Visible);
                     app.Click("mnuNotifyExit");
                     Assert.True(app.Form.IsDisposed);
-                    Assert.Contains("left=150", App.Ini("option.ini"));
+                    Assert.Contains("accCount=0", App.Ini("option.ini"));
                 }
             });
         }

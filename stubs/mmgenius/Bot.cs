@@ -7,8 +7,10 @@
  *   "down" when the file has no such section; with 1 it hides its window once running.
  * Reports are WM_COPYDATA texts "file|state|own window handle|7 stats". Commands arrive as
  * posted messages: 16475 hide, 16476 show, 16477 switch view, 16478 report, 16479 exit (it
- * reports "exiting" and "exit" as it closes). Its title is the assistant's with "多开助理" read as
- * "精灵", which is what the assistant looks for when it lists the bot windows.
+ * reports "exiting" and "exit" as it closes). The assistant's main window is the one whose title
+ * ends with "多开助理" and an ideographic space (its tray tooltip's title holds the same words). The
+ * bot's title is the assistant's with "多开助理" read as "精灵", which is what the assistant looks
+ * for when it lists the bot windows.
  */
 using System;
 using System.IO;
@@ -30,7 +32,7 @@ namespace mmgenius
     class Bot : Form
     {
         private const int WM_COPYDATA = 74;
-        private const string AssistantMark = "多开助理";
+        private const string AssistantMark = "多开助理\u3000";
 
         private delegate bool EnumWindowsProc(IntPtr hWnd, int lParam);
         [DllImport("user32.dll")]
@@ -104,7 +106,7 @@ namespace mmgenius
             {
                 StringBuilder text = new StringBuilder(256);
                 GetWindowTextW(hWnd, text, text.Capacity);
-                if (!text.ToString().Contains(AssistantMark)) return true;
+                if (!text.ToString().EndsWith(AssistantMark)) return true;
                 title = text.ToString();
                 found = hWnd;
                 return false;

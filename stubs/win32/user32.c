@@ -2,7 +2,8 @@
  * Stand-in for the Windows user32 API, so that the program (and the bot stand-in) run under Mono
  * on X11: only the calls that they make, with the behaviour that Windows gives them, over the
  * windows that Mono's Windows Forms driver creates (each control is an outer X window whose only
- * child is the client window that Control.Handle names).
+ * child is the client window that Control.Handle names). A form's top-level window is the outer
+ * window that a window manager marks with WM_STATE inside its frame, or a child of the root.
  * - Messages are posted as the ClientMessage that Mono's driver takes as a posted message.
  * - WM_COPYDATA carries a pointer, so its data goes through a shared mapping at one fixed address
  *   in every process that loads this library (the start command preloads it).
@@ -80,6 +81,36 @@ static Window first_child(Window w)
     return child;
 }
 
+/* The first value of a window's property, or 1 for one that is there with another value; 0 when
+ * it is not there. */
+static Window window_property(Window w, const char *name)
+{
+    Atom type;
+    int format;
+    unsigned long n = 0, rest;
+    unsigned char *data = NULL;
+    Window value = 0;
+    if (XGetWindowProperty(dpy, w, XInternAtom(dpy, name, False), 0, 1, False, AnyPropertyType,
+                           &type, &format, &n, &rest, &data) == Success && data) {
+        value = type == None ? 0 : n > 0 && format == 32 && *(unsigned long *)data ? *(unsigned long *)data : 1;
+        XFree(data);
+    }
+    return value;
+}
+
+/* The form's top-level window for a child of the root: the one that the manager marks with
+ * WM_STATE (the child itself, or the child of its frame), else the child. */
+static Window top_of(Window w)
+{
+    Window root, parent, *kids = NULL, top = w;
+    unsigned int n = 0;
+    if (!window_property(w, "WM_STATE") && XQueryTree(dpy, w, &root, &parent, &kids, &n))
+        for (unsigned int i = 0; i < n; i++)
+            if (window_property(kids[i], "WM_STATE")) { top = kids[i]; break; }
+    if (kids) XFree(kids);
+    return top;
+}
+
 /* ---- shared mapping for WM_COPYDATA ---- */
 
 #define SHARED_ADDRESS ((void *)0x30000000)
@@ -143,7 +174,7 @@ intptr_t SendMessage(intptr_t hwnd, int msg, intptr_t wParam, COPYDATASTRUCT *da
 
 /* ---- windows ---- */
 
-/* Each form's client window, that is, the first child of each child of the root. */
+/* Each form's client window, that is, the first child of each form's top-level window. */
 BOOL EnumWindows(WNDENUMPROC callback, int lParam)
 {
     if (!enter()) return 0;
@@ -152,7 +183,7 @@ BOOL EnumWindows(WNDENUMPROC callback, int lParam)
     XQueryTree(dpy, DefaultRootWindow(dpy), &root, &parent, &tops, &n);
     Window *handles = calloc(n + 1, sizeof(Window));
     for (unsigned int i = 0; i < n; i++)
-        if ((handles[count] = first_child(tops[i])) != 0) count++;
+        if ((handles[count] = first_child(top_of(tops[i]))) != 0) count++;
     if (tops) XFree(tops);
     pthread_mutex_unlock(&lock);
     for (unsigned int i = 0; i < count; i++)
@@ -204,25 +235,35 @@ int GetClassNameW(intptr_t hwnd, WCHAR *name, int max)
     return n;
 }
 
-/* The deepest window under the point; an outer window stands for its client window. */
+/* The deepest window under the point; a form's top-level window, and its frame, stand for its
+ * client window. */
 int WindowFromPoint(int x, int y)
 {
     if (!enter()) return 0;
-    Window root = DefaultRootWindow(dpy), w = root, child = 0;
-    int wx, wy;
-    while (XTranslateCoordinates(dpy, root, w, x, y, &wx, &wy, &child) && child) w = child;
-    if (w != root && parent_of(w) == root) w = first_child(w);
+    Window root = DefaultRootWindow(dpy), w = root, child = 0, top = 0;
+    int wx, wy, inside = 0;
+    while (XTranslateCoordinates(dpy, root, w, x, y, &wx, &wy, &child) && child) {
+        w = child;
+        if (!top) top = top_of(w);
+        inside |= w == top;
+    }
+    if (top && (w == top || !inside)) w = first_child(top);
     pthread_mutex_unlock(&lock);
     return w == root ? 0 : (int)w;
 }
 
-/* The client window of the control that holds this one; 0 for a form. */
+/* The client window of the control that holds this one; for a form, the client window of its
+ * owner (Mono names the owner's outer window in WM_TRANSIENT_FOR, as for a popup menu), else 0. */
 intptr_t GetParent(intptr_t hwnd)
 {
     if (!enter()) return 0;
     Window root = DefaultRootWindow(dpy), p = parent_of(hwnd), pp = p && p != root ? parent_of(p) : 0;
+    if (pp == root || (pp && window_property(p, "WM_STATE"))) {
+        Window owner = window_property(p, "WM_TRANSIENT_FOR");
+        pp = owner && owner != root ? first_child(owner) : 0;
+    }
     pthread_mutex_unlock(&lock);
-    return pp == root ? 0 : pp;
+    return pp;
 }
 
 int GetSystemMetrics(int index)
