@@ -238,7 +238,7 @@ namespace assistant.Tests
                     app.Form.Top = 2;
                     Assert.True(Ui.Until(() => app.Form.Top == -(app.Form.Height - 3), 2000));
                     app.Form.Top = 2;
-                    MoveCursor(app.Form.PointToScreen(new Point(50, 50)));
+                    MoveCursor(app.List.PointToScreen(new Point(-1, 50)));
                     Assert.True(Ui.Until(() => app.Form.Top == 0, 2000));
                     ContextMenuStrip menu = app.Get<ContextMenuStrip>("menuPop");
                     menu.Show(app.List, 40, 40);

@@ -111,6 +111,13 @@ static Window top_of(Window w)
     return top;
 }
 
+/* Mono asks for PropertyChange events on a control's outer window, not on its client window. */
+static int is_outer(Window w)
+{
+    XWindowAttributes a;
+    return XGetWindowAttributes(dpy, w, &a) && (a.all_event_masks & PropertyChangeMask);
+}
+
 /* ---- shared mapping for WM_COPYDATA ---- */
 
 #define SHARED_ADDRESS ((void *)0x30000000)
@@ -235,8 +242,8 @@ int GetClassNameW(intptr_t hwnd, WCHAR *name, int max)
     return n;
 }
 
-/* The deepest window under the point; a form's top-level window, and its frame, stand for its
- * client window. */
+/* The deepest window under the point; an outer window (a control's border) stands for its client
+ * window, and a form's frame for the form's client window. */
 int WindowFromPoint(int x, int y)
 {
     if (!enter()) return 0;
@@ -247,7 +254,8 @@ int WindowFromPoint(int x, int y)
         if (!top) top = top_of(w);
         inside |= w == top;
     }
-    if (top && (w == top || !inside)) w = first_child(top);
+    if (top && !inside) w = first_child(top);
+    else if (is_outer(w) && first_child(w)) w = first_child(w);
     pthread_mutex_unlock(&lock);
     return w == root ? 0 : (int)w;
 }
