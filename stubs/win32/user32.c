@@ -255,7 +255,7 @@ int WindowFromPoint(int x, int y)
         inside |= w == top;
     }
     if (top && !inside) w = first_child(top);
-    else if (is_outer(w) && first_child(w)) w = first_child(w);
+    else if (is_outer(w) && (child = first_child(w)) != 0) w = child;
     pthread_mutex_unlock(&lock);
     return w == root ? 0 : (int)w;
 }
