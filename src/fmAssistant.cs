@@ -378,7 +378,9 @@ namespace assistant
 			Location = location;
 			if (WindowState == FormWindowState.Minimized)
 			{
+				SizeChanged -= fmAssistant_SizeChanged;
 				base.Show();
+				SizeChanged += fmAssistant_SizeChanged;
 				WindowState = FormWindowState.Normal;
 			}
 			Activate();

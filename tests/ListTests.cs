@@ -272,6 +272,11 @@ namespace assistant.Tests
                     app.Form.WindowState = FormWindowState.Minimized;
                     Assert.True(Ui.Until(() => !app.Form.Visible));
                     Assert.True(app.Get<NotifyIcon>("notifyIcon").Visible);
+                    app.Click("mnuNotifyShow");
+                    Ui.Pump(300);
+                    Assert.True(app.Form.Visible && app.Form.WindowState == FormWindowState.Normal);
+                    app.Form.WindowState = FormWindowState.Minimized;
+                    Assert.True(Ui.Until(() => !app.Form.Visible));
                     app.Click("mnuNotifyExit");
                     Assert.True(app.Form.IsDisposed);
                     Assert.Contains("accCount=0", App.Ini("option.ini"));
