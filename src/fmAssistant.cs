@@ -380,8 +380,13 @@ namespace assistant
 			{
 				SizeChanged -= fmAssistant_SizeChanged;
 				base.Show();
-				SizeChanged += fmAssistant_SizeChanged;
 				WindowState = FormWindowState.Normal;
+				while (WindowState == FormWindowState.Minimized)
+				{
+					Application.DoEvents();
+				}
+				SizeChanged += fmAssistant_SizeChanged;
+				fmAssistant_SizeChanged(this, null);
 			}
 			Activate();
 			int screenWidth = Screen.PrimaryScreen.WorkingArea.Width;
