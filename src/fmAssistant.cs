@@ -378,6 +378,8 @@ namespace assistant
 			Location = location;
 			if (WindowState == FormWindowState.Minimized)
 			{
+				// Under Mono the form reads minimized, and raises SizeChanged, until the window manager
+				// has restored it, so fmAssistant_SizeChanged waits to keep it from hiding the form again.
 				SizeChanged -= fmAssistant_SizeChanged;
 				base.Show();
 				WindowState = FormWindowState.Normal;
@@ -385,6 +387,7 @@ namespace assistant
 				{
 					Application.DoEvents();
 				}
+				Location = location;
 				SizeChanged += fmAssistant_SizeChanged;
 				fmAssistant_SizeChanged(this, null);
 			}

@@ -272,6 +272,7 @@ namespace assistant.Tests
                     app.Form.WindowState = FormWindowState.Minimized;
                     Assert.True(Ui.Until(() => !app.Form.Visible));
                     Assert.True(app.Get<NotifyIcon>("notifyIcon").Visible);
+                    Ui.Pump(300);
                     app.Click("mnuNotifyShow");
                     Ui.Pump(300);
                     Assert.True(app.Form.Visible && app.Form.WindowState == FormWindowState.Normal);
