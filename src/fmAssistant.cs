@@ -380,6 +380,7 @@ namespace assistant
 			{
 				// Under Mono the form reads minimized, and raises SizeChanged, until the window manager
 				// has restored it, so fmAssistant_SizeChanged waits to keep it from hiding the form again.
+				// The restore passes through other places, so the remembered one is set again after it.
 				SizeChanged -= fmAssistant_SizeChanged;
 				base.Show();
 				WindowState = FormWindowState.Normal;
