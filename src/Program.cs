@@ -37,6 +37,8 @@ namespace assistant
             {
                 MessageBox.Show("女神联盟精灵多开助理已经在运行中了...", "多开助理", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
+            // Keeps the mutex alive while the form runs, so the check above holds for later launches.
+            GC.KeepAlive(mt);
         }
 
         static bool IsAdministrator()

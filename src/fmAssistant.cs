@@ -202,6 +202,7 @@ namespace assistant
 							acc.handle = Convert.ToInt64(parts[2]);
 							if (parts[1] == "exit")
 							{
+								loginOK = true;
 								runList.Remove(acc);
 								for (int col = 1; col <= 8; col++)
 								{
@@ -213,6 +214,7 @@ namespace assistant
 							}
 							else if (parts[1] == "down")
 							{
+								loginOK = true;
 								// A copy already shown as faulted is not repainted or moved again.
 								// break also skips the tray text and count update.
 								if (acc.status == "异常")
@@ -255,8 +257,8 @@ namespace assistant
 									if (parts[1] == "run")
 									{
 										// loginOK is the signal that releases the wait loop in
-										// tbBatchLogin_Click, so only a "run" report lets batch
-										// login move on to the next account.
+										// tbBatchLogin_Click: a "run", "down" or "exit" report lets
+										// batch login move on to the next account.
 										loginOK = true;
 										item.SubItems[2].Text = parts[3];
 										item.SubItems[3].Text = parts[4];
@@ -846,7 +848,7 @@ namespace assistant
 				{
 					try
 					{
-						string fileName = ((account)item.Tag).savefn;
+						string fileName = Application.StartupPath + "\\" + ((account)item.Tag).savefn;
 						// The row is removed only after its save file is deleted. A missing file
 						// or a failed delete leaves the row in place.
 						if (File.Exists(fileName))
@@ -1199,7 +1201,7 @@ namespace assistant
 
 		/// <summary>
 		/// Starts checked accounts that are not running one at a time. After each start it pumps
-		/// messages until a "run" report sets loginOK. Closing the form sets loginOK and
+		/// messages until a "run", "down" or "exit" report sets loginOK. Closing the form sets loginOK and
 		/// Util.exited, which ends the wait and then the loop.
 		/// </summary>
 		private void tbBatchLogin_Click(object sender, EventArgs e)
@@ -1282,7 +1284,7 @@ namespace assistant
 					{
 						try
 						{
-							string fileName = ((account)item.Tag).savefn;
+							string fileName = Application.StartupPath + "\\" + ((account)item.Tag).savefn;
 							if (File.Exists(fileName))
 							{
 								File.Delete(fileName);

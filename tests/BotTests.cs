@@ -34,25 +34,36 @@ namespace assistant.Tests
         {
             Ui.Run(() =>
             {
-                using (App app = new App(Option, "a_1.sav=" + Stats, "b_2.sav=" + Stats.Replace("61", "62"), "c_3.sav="))
+                using (App app = new App(Option, "a_1.sav=" + Stats, "b_2.sav=" + Stats.Replace("61", "62"), "c_0.sav=", "d_00.sav=" + Stats))
                 {
                     app.Click("MenuItem_BatchLogin");
                     Assert.Contains("请先勾选需要登录的账号。", Dialogs.Seen);
                     Assert.Empty(Bots.CommandLines());
 
-                    app.Row("a").Checked = true;
-                    app.Row("b").Checked = true;
+                    // c fails to log in and d's copy is closed while it logs in; batch login goes
+                    // on past both. The form is closed if batch login still waits after 20 s.
+                    foreach (ListViewItem row in app.List.Items) row.Checked = true;
+                    DateTime end = DateTime.Now.AddSeconds(20);
+                    Timer timer = new Timer { Interval = 50 };
+                    timer.Tick += (s, e) =>
+                    {
+                        if (app.Status("d") == "登录中") app.Call("SendCmd", "exit", (long)app.Row("d").Tag.GetType().GetField("handle").GetValue(app.Row("d").Tag));
+                        if (DateTime.Now > end) { timer.Stop(); app.Form.Close(); }
+                    };
+                    timer.Start();
                     app.Click("tbBatchLogin");
+                    timer.Stop();
+                    Assert.Equal("异常", app.Status("c"));
+                    Assert.Equal("", app.Status("d"));
                     Assert.Equal("挂机中", app.Status("a"));
                     Assert.Equal("挂机中", app.Status("b"));
                     Assert.True(Ui.Until(() => app.Row("b").SubItems[3].Text == "62"));
                     Assert.Equal(new[] { "挂机中", "90", "61", "35万", "120", "8", "150", "45000" }, app.Row("a").SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Take(8).Select(s => s.Text));
-                    Assert.Equal(2, Bots.CommandLines().Count);
+                    Assert.Equal(3, Bots.CommandLines().Count);
                     Assert.Contains(Bots.CommandLines(), c => c.EndsWith("mmgenius.exe a_1.sav 0 0"));
-                    Assert.Equal("运行中/总数： 2/3", app.Get<ToolStripStatusLabel>("lbCount").Text);
+                    Assert.Equal("运行中/总数： 3/4", app.Get<ToolStripStatusLabel>("lbCount").Text);
 
-                    app.Row("a").Checked = false;
-                    app.Row("b").Checked = false;
+                    foreach (ListViewItem row in app.List.Items) row.Checked = false;
                     app.Click("tbBatchClose");
                     Assert.Contains("请先勾选需要关闭的账号。", Dialogs.Seen);
                     app.Click("tbSelectAll");
