@@ -50,7 +50,7 @@ namespace assistant
 		private ToolStripButton tbBatchDel;
 		private StatusStrip SB;
 		private ColumnHeader colName;
-		private ColumnHeader colSever;
+		private ColumnHeader colServer;
 		private ColumnHeader colStatus;
 		private ToolStripStatusLabel SBMessage;
 		private ToolStripButton tbRefresh;
@@ -668,7 +668,7 @@ namespace assistant
 		{
 			if (MenuItem_ColServer.Checked)
 			{
-				colSever.Width = 80;
+				colServer.Width = 80;
 				int index = colName.DisplayIndex;
 				if (MenuItem_ColStatus.Checked) index++;
 				if (MenuItem_ColAct.Checked) index++;
@@ -678,12 +678,12 @@ namespace assistant
 				if (MenuItem_ColGift.Checked) index++;
 				if (MenuItem_ColAP.Checked) index++;
 				if (MenuItem_ColAbility.Checked) index++;
-				colSever.DisplayIndex = index;
+				colServer.DisplayIndex = index;
 			}
 			else
 			{
-				colSever.Width = 0;
-				colSever.DisplayIndex = 0;
+				colServer.Width = 0;
+				colServer.DisplayIndex = 0;
 			}
 			lvAccount.Refresh();
 		}
@@ -1539,7 +1539,7 @@ namespace assistant
 			this.colGift = new ColumnHeader();
 			this.colAP = new ColumnHeader();
 			this.colAbility = new ColumnHeader();
-			this.colSever = new ColumnHeader();
+			this.colServer = new ColumnHeader();
 			this.colMemo = new ColumnHeader();
 			this.mainMenu.SuspendLayout();
 			this.toolBar.SuspendLayout();
@@ -2144,7 +2144,7 @@ namespace assistant
 				this.colGift,
 				this.colAP,
 				this.colAbility,
-				this.colSever,
+				this.colServer,
 				this.colMemo});
 			this.lvAccount.Dock = DockStyle.Fill;
 			this.lvAccount.FullRowSelect = true;
@@ -2211,11 +2211,11 @@ namespace assistant
 			this.colAbility.DisplayIndex = 9;
 			this.colAbility.Text = "战力";
 			// 
-			// colSever
+			// colServer
 			// 
-			this.colSever.DisplayIndex = 0;
-			this.colSever.Text = "服务器";
-			this.colSever.Width = 0;
+			this.colServer.DisplayIndex = 0;
+			this.colServer.Text = "服务器";
+			this.colServer.Width = 0;
 			// 
 			// colMemo
 			// 

@@ -184,7 +184,7 @@ namespace assistant.Tests
             Ui.Run(() =>
             {
                 string[] items = { "Status", "Act", "Lv", "Gold", "Diamond", "Gift", "AP", "Ability", "Server", "Memo" };
-                string[] columns = { "colStatus", "colAct", "colLv", "colGold", "colDiamond", "colGift", "colAP", "colAbility", "colSever", "colMemo" };
+                string[] columns = { "colStatus", "colAct", "colLv", "colGold", "colDiamond", "colGift", "colAP", "colAbility", "colServer", "colMemo" };
                 string saved;
                 using (App app = new App(Option))
                 {
@@ -204,7 +204,7 @@ namespace assistant.Tests
                         Assert.Equal(items[i] == "Server", app.Get<ColumnHeader>(columns[i]).Width != 0);
                     app.Click("MenuItem_ColStatus");
                     app.Click("MenuItem_ColLv");
-                    Assert.Equal(new[] { "colName", "colStatus", "colLv", "colSever" }, app.List.Columns.Cast<ColumnHeader>().Where(c => c.Width > 0).OrderBy(c => c.DisplayIndex).Select(c => columns.Concat(new[] { "colName" }).First(n => app.Get<ColumnHeader>(n) == c)));
+                    Assert.Equal(new[] { "colName", "colStatus", "colLv", "colServer" }, app.List.Columns.Cast<ColumnHeader>().Where(c => c.Width > 0).OrderBy(c => c.DisplayIndex).Select(c => columns.Concat(new[] { "colName" }).First(n => app.Get<ColumnHeader>(n) == c)));
                 }
             });
         }

@@ -59,7 +59,7 @@ namespace assistant.Tests
                     Assert.False(app.Get<ToolStripMenuItem>("MenuItem_HideWin").Checked);
                     Assert.False(app.Get<ToolStripMenuItem>("MenuItem_Hide").Checked);
                     Assert.Equal(0, app.Get<ColumnHeader>("colAct").Width);
-                    Assert.Equal(80, app.Get<ColumnHeader>("colSever").Width);
+                    Assert.Equal(80, app.Get<ColumnHeader>("colServer").Width);
                     Assert.Equal(1, app.Get<ToolStripComboBox>("tbBind").SelectedIndex);
                     Assert.NotNull(app.Form.hotkey);
                     Assert.Equal(new[] { "b", "c", "a", "d" }, app.Names);
