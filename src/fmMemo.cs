@@ -5,9 +5,9 @@ namespace assistant {
     using System.Windows.Forms;
 
     public class fmMemo : Form {
-        private Button btnBossKeyCancel;
+        private Button btnCancel;
 
-        private Button btnBossKeyOK;
+        private Button btnOK;
 
         private IContainer components = null;
 
@@ -31,7 +31,7 @@ namespace assistant {
             base.Dispose(disposing);
         }
 
-        private void btnBossKeyOK_Click(object sender, EventArgs e) {
+        private void btnOK_Click(object sender, EventArgs e) {
             // Only OK writes memo. On Cancel it stays empty rather than curMemo, so callers must
             // check DialogResult first.
             this.memo = this.txtMemo.Text.Trim();
@@ -45,25 +45,25 @@ namespace assistant {
         }
 
         private void InitializeComponent() {
-            this.btnBossKeyCancel = new Button();
-            this.btnBossKeyOK = new Button();
+            this.btnCancel = new Button();
+            this.btnOK = new Button();
             this.lbTitle = new Label();
             this.txtMemo = new TextBox();
             this.SuspendLayout();
-            this.btnBossKeyCancel.DialogResult = DialogResult.Cancel;
-            this.btnBossKeyCancel.Location = new Point(210, 72);
-            this.btnBossKeyCancel.Name = "btnBossKeyCancel";
-            this.btnBossKeyCancel.Size = new Size(75, 23);
-            this.btnBossKeyCancel.TabIndex = 20;
-            this.btnBossKeyCancel.Text = "取消";
-            this.btnBossKeyCancel.UseVisualStyleBackColor = true;
-            this.btnBossKeyOK.Location = new Point(106, 72);
-            this.btnBossKeyOK.Name = "btnBossKeyOK";
-            this.btnBossKeyOK.Size = new Size(75, 23);
-            this.btnBossKeyOK.TabIndex = 19;
-            this.btnBossKeyOK.Text = "确定";
-            this.btnBossKeyOK.UseVisualStyleBackColor = true;
-            this.btnBossKeyOK.Click += this.btnBossKeyOK_Click;
+            this.btnCancel.DialogResult = DialogResult.Cancel;
+            this.btnCancel.Location = new Point(210, 72);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new Size(75, 23);
+            this.btnCancel.TabIndex = 20;
+            this.btnCancel.Text = "取消";
+            this.btnCancel.UseVisualStyleBackColor = true;
+            this.btnOK.Location = new Point(106, 72);
+            this.btnOK.Name = "btnOK";
+            this.btnOK.Size = new Size(75, 23);
+            this.btnOK.TabIndex = 19;
+            this.btnOK.Text = "确定";
+            this.btnOK.UseVisualStyleBackColor = true;
+            this.btnOK.Click += this.btnOK_Click;
             this.lbTitle.AutoSize = true;
             this.lbTitle.Location = new Point(8, 8);
             this.lbTitle.Name = "lbTitle";
@@ -74,15 +74,15 @@ namespace assistant {
             this.txtMemo.Name = "txtMemo";
             this.txtMemo.Size = new Size(376, 21);
             this.txtMemo.TabIndex = 22;
-            this.AcceptButton = this.btnBossKeyOK;
+            this.AcceptButton = this.btnOK;
             this.AutoScaleDimensions = new SizeF(6f, 12f);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.CancelButton = this.btnBossKeyCancel;
+            this.CancelButton = this.btnCancel;
             this.ClientSize = new Size(391, 114);
             this.Controls.Add(this.txtMemo);
             this.Controls.Add(this.lbTitle);
-            this.Controls.Add(this.btnBossKeyCancel);
-            this.Controls.Add(this.btnBossKeyOK);
+            this.Controls.Add(this.btnCancel);
+            this.Controls.Add(this.btnOK);
             this.Font = new Font("新宋体", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
