@@ -10,8 +10,6 @@ namespace assistant
     using System;
     using System.ComponentModel;
     using System.Drawing;
-    using System.Runtime.CompilerServices;
-    using System.Runtime.Versioning;
     using System.Windows.Forms;
 
     public class fmHotKey : Form
@@ -24,11 +22,10 @@ namespace assistant
         private Label label14;
         public ComboBox cbKey2;
         public ComboBox cbKey1;
-        private IContainer components;
+        private IContainer components = null;
 
         public fmHotKey()
         {
-            this.components = null;
             this.InitializeComponent();
             // Both boxes start at index 0 (无), so opening the dialog and confirming without
             // changes removes the boss key.
@@ -53,9 +50,9 @@ namespace assistant
 				}
 				else
 				{
-					// The item order matches the letters A to Z, so index 1 maps to 0x41 (Keys.A)
-					// and index 26 maps to 0x5A (Keys.Z).
-					vk = (Keys) ((this.cbKey1.SelectedIndex + 0x41) - 1);
+					// The item order matches the letters A to Z, so index 1 maps to Keys.A
+					// and index 26 maps to Keys.Z.
+					vk = Keys.A + (this.cbKey1.SelectedIndex - 1);
 				}
             Hotkey.KeyFlags flags;
             switch (this.cbKey2.SelectedIndex)
@@ -115,37 +112,37 @@ namespace assistant
             this.label14 = new Label();
             base.SuspendLayout();
             this.label12.AutoSize = true;
-            this.label12.Location = new Point(0x30, 0x6f);
+            this.label12.Location = new Point(48, 111);
             this.label12.Name = "label12";
-            this.label12.Size = new Size(0xdd, 12);
-            this.label12.TabIndex = 0x13;
+            this.label12.Size = new Size(221, 12);
+            this.label12.TabIndex = 19;
             this.label12.Text = "当两个按键都设定为[无]时为取消老板键";
             this.btnBossKeyCancel.DialogResult = DialogResult.Cancel;
-            this.btnBossKeyCancel.Location = new Point(0xb5, 0x8c);
+            this.btnBossKeyCancel.Location = new Point(181, 140);
             this.btnBossKeyCancel.Name = "btnBossKeyCancel";
-            this.btnBossKeyCancel.Size = new Size(0x4b, 0x17);
-            this.btnBossKeyCancel.TabIndex = 0x12;
+            this.btnBossKeyCancel.Size = new Size(75, 23);
+            this.btnBossKeyCancel.TabIndex = 18;
             this.btnBossKeyCancel.Text = "取消";
             this.btnBossKeyCancel.UseVisualStyleBackColor = true;
-            this.btnBossKeyOK.Location = new Point(0x4d, 140);
+            this.btnBossKeyOK.Location = new Point(77, 140);
             this.btnBossKeyOK.Name = "btnBossKeyOK";
-            this.btnBossKeyOK.Size = new Size(0x4b, 0x17);
-            this.btnBossKeyOK.TabIndex = 0x11;
+            this.btnBossKeyOK.Size = new Size(75, 23);
+            this.btnBossKeyOK.TabIndex = 17;
             this.btnBossKeyOK.Text = "确定";
             this.btnBossKeyOK.UseVisualStyleBackColor = true;
             this.btnBossKeyOK.Click += new EventHandler(this.btnBossKeyOK_Click);
             this.label24.AutoSize = true;
-            this.label24.Location = new Point(0x30, 15);
+            this.label24.Location = new Point(48, 15);
             this.label24.Name = "label24";
-            this.label24.Size = new Size(0x41, 12);
-            this.label24.TabIndex = 0x10;
+            this.label24.Size = new Size(65, 12);
+            this.label24.TabIndex = 16;
             this.label24.Text = "老板键设置";
             this.cbKey2.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cbKey2.FormattingEnabled = true;
             this.cbKey2.Items.AddRange(new object[] { "无", "Ctrl", "Alt", "Shift", "Ctrl+Alt", "Ctrl+Shift" });
-            this.cbKey2.Location = new Point(150, 0x47);
+            this.cbKey2.Location = new Point(150, 71);
             this.cbKey2.Name = "cbKey2";
-            this.cbKey2.Size = new Size(0x58, 20);
+            this.cbKey2.Size = new Size(88, 20);
             this.cbKey2.TabIndex = 15;
             this.cbKey1.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cbKey1.FormattingEnabled = true;
@@ -153,27 +150,27 @@ namespace assistant
             "无", "A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M", "N", "O", "P", "Q", "R", "S", 
             "T", "U", "V", "W", "X", "Y", "Z"
              });
-            this.cbKey1.Location = new Point(150, 0x27);
+            this.cbKey1.Location = new Point(150, 39);
             this.cbKey1.Name = "cbKey1";
-            this.cbKey1.Size = new Size(0x58, 20);
+            this.cbKey1.Size = new Size(88, 20);
             this.cbKey1.TabIndex = 14;
             this.label22.AutoSize = true;
-            this.label22.Location = new Point(0x5e, 0x4c);
+            this.label22.Location = new Point(94, 76);
             this.label22.Name = "label22";
-            this.label22.Size = new Size(0x35, 12);
+            this.label22.Size = new Size(53, 12);
             this.label22.TabIndex = 13;
             this.label22.Text = "辅助按键";
             this.label14.AutoSize = true;
-            this.label14.Location = new Point(0x5e, 0x2c);
+            this.label14.Location = new Point(94, 44);
             this.label14.Name = "label14";
-            this.label14.Size = new Size(0x35, 12);
+            this.label14.Size = new Size(53, 12);
             this.label14.TabIndex = 12;
             this.label14.Text = "主要按键";
             base.AcceptButton = this.btnBossKeyOK;
             base.AutoScaleDimensions = new SizeF(6f, 12f);
             base.AutoScaleMode = AutoScaleMode.Font;
             base.CancelButton = this.btnBossKeyCancel;
-            base.ClientSize = new Size(0x150, 0xbf);
+            base.ClientSize = new Size(336, 191);
             base.Controls.Add(this.label12);
             base.Controls.Add(this.btnBossKeyCancel);
             base.Controls.Add(this.btnBossKeyOK);
@@ -182,7 +179,7 @@ namespace assistant
             base.Controls.Add(this.cbKey1);
             base.Controls.Add(this.label22);
             base.Controls.Add(this.label14);
-            this.Font = new Font("新宋体", 9f, FontStyle.Regular, GraphicsUnit.Point, 0x86);
+            this.Font = new Font("新宋体", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
             base.FormBorderStyle = FormBorderStyle.FixedDialog;
             base.MaximizeBox = false;
             base.MinimizeBox = false;
