@@ -64,7 +64,7 @@ namespace assistant
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
-                if (DateTime.Now.Ticks - t0 > Convert.ToInt64(sec) * 10000000) break;
+                if (DateTime.Now.Ticks - t0 > sec * TimeSpan.TicksPerSecond) break;
             }
         }
 
