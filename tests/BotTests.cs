@@ -47,7 +47,7 @@ namespace assistant.Tests
                     Timer timer = new Timer { Interval = 50 };
                     timer.Tick += (s, e) =>
                     {
-                        if (app.Status("d") == "登录中") app.Call("SendCmd", "exit", (long)app.Row("d").Tag.GetType().GetField("handle").GetValue(app.Row("d").Tag));
+                        if (app.Status("d") == "登录中") app.Call("SendCmd", "exit", ((fmAssistant.account)app.Row("d").Tag).handle);
                         if (DateTime.Now > end) { timer.Stop(); app.Form.Close(); }
                     };
                     timer.Start();
