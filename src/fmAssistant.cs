@@ -160,6 +160,7 @@ namespace assistant
 			{
 				hotkey.UnregisterHotkeys();
 			}
+			notifyIcon.Visible = false;
 			save();
 		}
 

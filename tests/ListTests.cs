@@ -280,6 +280,7 @@ namespace assistant.Tests
                     Assert.True(Ui.Until(() => !app.Form.Visible));
                     app.Click("mnuNotifyExit");
                     Assert.True(app.Form.IsDisposed);
+                    Assert.False(app.Get<NotifyIcon>("notifyIcon").Visible);
                     Assert.Contains("accCount=0", App.Ini("option.ini"));
                 }
             });
